@@ -42,7 +42,7 @@ namespace AESFile
             
             Console.WriteLine("Lunghezza della chiave: {0} bit", chiaveBytes.Length * 8);
 
-            using (var inFile = new FileStream(nomeFileInput, FileMode.Open))
+            using (var inFile = new FileStream(nomeFileInput, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
             {
                 using (var outFile = new FileStream(nomeFileOutput, FileMode.Create))
                 {
@@ -93,7 +93,7 @@ namespace AESFile
             
             Console.WriteLine("Lunghezza della chiave: {0} bit", chiaveBytes.Length * 8);
 
-            using (var inFile = new FileStream(nomeFileInput, FileMode.Open))
+            using (var inFile = new FileStream(nomeFileInput, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
             {
                 using (var outFile = new FileStream(nomeFileOutput, FileMode.Create))
                 {

@@ -26,7 +26,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void NomeVuotoPasswordErrataEFileMancante()
+        public void NomeVuotoPasswordErrataFileMancanteEStessoFile()
         {
             string cartella = Terminale.NuovaCartella();
             File.WriteAllText(Path.Combine(cartella, "chiaro.txt"), Originale);
@@ -34,12 +34,14 @@ namespace Security.Tests
             string schermo = Terminale.Esegui("AESFile", cartella,
                 "1\n\nchiaro.txt\ncifrato.bin\nparola segreta\n\n" +
                 "2\ncifrato.bin\ndecifrato.txt\nparola errata\n\n" +
-                "1\nmancante.txt\naltro.bin\nparola segreta\n\n0\n");
+                "1\nmancante.txt\naltro.bin\nparola segreta\n\n" +
+                "1\nchiaro.txt\nchiaro.txt\nparola segreta\n\n0\n");
 
-            Assert.Equal(3, Terminale.Conta(schermo, "Nome del file da cifrare: "));
-            Assert.Equal(2, Terminale.Conta(schermo, "Eccezione: "));
+            Assert.Equal(4, Terminale.Conta(schermo, "Nome del file da cifrare: "));
+            Assert.Equal(3, Terminale.Conta(schermo, "Eccezione: "));
             Assert.DoesNotContain("Documento decifrato", schermo);
-            Assert.Equal(4, Terminale.Conta(schermo, "Scelta: "));
+            Assert.Equal(5, Terminale.Conta(schermo, "Scelta: "));
+            Assert.Equal(Originale, File.ReadAllText(Path.Combine(cartella, "chiaro.txt")));
         }
     }
 }
