@@ -6,8 +6,8 @@ namespace AESFile
 {
     class Program
     {
-        // Password sempre di 8 byte
-        static readonly byte[] IVPassword = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+        // Salt della password, sempre di 8 byte
+        static readonly byte[] SaltPassword = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
 
         static void CifraAES()
         {
@@ -32,7 +32,7 @@ namespace AESFile
             Console.Write("Password: ");
             string password = Console.ReadLine();
 
-            Rfc2898DeriveBytes derivaBytes = new Rfc2898DeriveBytes(password, IVPassword);
+            Rfc2898DeriveBytes derivaBytes = new Rfc2898DeriveBytes(password, SaltPassword);
             byte[] chiaveBytes = derivaBytes.GetBytes(32);
             byte[] ivBytes = derivaBytes.GetBytes(16);
 
@@ -83,7 +83,7 @@ namespace AESFile
             Console.Write("Password: ");
             string password = Console.ReadLine();
 
-            Rfc2898DeriveBytes derivaBytes = new Rfc2898DeriveBytes(password, IVPassword);
+            Rfc2898DeriveBytes derivaBytes = new Rfc2898DeriveBytes(password, SaltPassword);
             byte[] chiaveBytes = derivaBytes.GetBytes(32); // 32 * 8 = AES 256
             byte[] ivBytes = derivaBytes.GetBytes(16);
 

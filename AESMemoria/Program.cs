@@ -9,12 +9,12 @@ namespace AESMemoria {
                                     SEZIONE STATICA
         **************************************************************************/
         /// <summary>
-        /// La variabile statica IVPassword contiene l'insieme dei byte necessari
+        /// La variabile statica SaltPassword contiene l'insieme dei byte necessari
         /// ad inizializzare la funzione crittografica, unitamente alla password,
         /// per ottenere la chiave ed il vettore di inizializzazione da utilizzare
         /// nelle operazioni di AES.
         /// </summary>
-        private static readonly byte[] IVPassword = {
+        private static readonly byte[] SaltPassword = {
             0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00
         };
 
@@ -45,7 +45,7 @@ namespace AESMemoria {
             // sequenza di byte corrispondente al numero indicato in ingresso.
             // Quindi si ottengono 32 byte di chiave in uscita, ai quali
             // corrisponde 32 * 8 = 256 bit.
-            Rfc2898DeriveBytes dati = new Rfc2898DeriveBytes(password, IVPassword);
+            Rfc2898DeriveBytes dati = new Rfc2898DeriveBytes(password, SaltPassword);
             byte[] chiave = dati.GetBytes(32);
             byte[] IV = dati.GetBytes(16);
 
@@ -116,7 +116,7 @@ namespace AESMemoria {
             // sequenza di byte corrispondente al numero indicato in ingresso.
             // Quindi si ottengono 32 byte di chiave in uscita, ai quali
             // corrisponde 32 * 8 = 256 bit.
-            Rfc2898DeriveBytes dati = new Rfc2898DeriveBytes(password, IVPassword);
+            Rfc2898DeriveBytes dati = new Rfc2898DeriveBytes(password, SaltPassword);
             byte[] chiave = dati.GetBytes(32);
             byte[] IV = dati.GetBytes(16);
 
