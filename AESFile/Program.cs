@@ -89,7 +89,7 @@ namespace AESFile
 
             AesCryptoServiceProvider csp = new AesCryptoServiceProvider();
 
-            ICryptoTransform cifratura = csp.CreateDecryptor(chiaveBytes, ivBytes);
+            ICryptoTransform decifratura = csp.CreateDecryptor(chiaveBytes, ivBytes);
             
             Console.WriteLine("Lunghezza della chiave: {0} bit", chiaveBytes.Length * 8);
 
@@ -97,7 +97,7 @@ namespace AESFile
             {
                 using (var outFile = new FileStream(nomeFileOutput, FileMode.Create))
                 {
-                    using (var cs = new CryptoStream(outFile, cifratura, CryptoStreamMode.Write))
+                    using (var cs = new CryptoStream(outFile, decifratura, CryptoStreamMode.Write))
                     {
                         inFile.CopyTo(cs);
                     }

@@ -136,7 +136,7 @@ namespace AESMemoria {
                 // Creazione del MemoryStream in destinazione.
                 using (MemoryStream destinazioneMemoria = new MemoryStream()) {
 
-                    using (CryptoStream cifrante = new CryptoStream(
+                    using (CryptoStream decifrante = new CryptoStream(
                             destinazioneMemoria, decifratore,
                             CryptoStreamMode.Write)) {
 
@@ -144,7 +144,7 @@ namespace AESMemoria {
                         // del framework CopyTo() che copia il contenuto
                         // del MemoryStream sorgente in ingresso al
                         // CryptoStream destinazione della decifratura.
-                        sorgenteMemoria.CopyTo(cifrante);
+                        sorgenteMemoria.CopyTo(decifrante);
                     }
 
                     // Per convertire il MemoryStream decifrato nella stringa
